@@ -1,0 +1,6 @@
+namespace Misazo.Afis.FingerCode3
+{
+    class NamespaceDoc
+    {
+    }
+}
