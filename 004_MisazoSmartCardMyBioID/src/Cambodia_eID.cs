@@ -561,12 +561,12 @@ namespace Misazo.SmartCard.MyBioID
         Template template = new Template();
         try
         {
-          if (this.MatchStoredFingers(liveTemplate, template, iPos, TemplateFormat.REFERENCE256, 35))
+          if (this.MatchStoredFingers(liveTemplate, template, iPos, TemplateFormat.ISO19794_2_2005, 35))
             return true;
         }
         catch
         {
-          return this.MatchStoredFingers(liveTemplate, template, iPos, TemplateFormat.PROPRIETARY, 28);
+          return this.MatchStoredFingers(liveTemplate, template, iPos, TemplateFormat.Misazo, 28);
         }
         return false;
       }

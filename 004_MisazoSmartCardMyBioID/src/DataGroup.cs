@@ -2,6 +2,10 @@ namespace Misazo.SmartCard.MyBioID
 {
   public class DataGroup
   {
+    /// <summary>Name of the table of parsed elements, and of its tag and value columns.</summary>
+    public const string GIVEN_NAME_COLUMN = "TLV";
+    public const string TAG_COLUMN = "Tag";
+    public const string VALUE_COLUMN = "Value";
     public string dg1_MRZ;
     public DemographicData dg1_MRZData;
     public byte[] dg2_facePhoto;

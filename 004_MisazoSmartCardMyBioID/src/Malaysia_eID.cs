@@ -576,7 +576,7 @@ namespace Misazo.SmartCard.MyBioID
                     // second comparison may repeat the first one's data.
                     if (this.firstFingerTemplate != null)
                     {
-                        probe.SetData(this.firstFingerTemplate, TemplateFormat.FMD_V2);
+                        probe.SetData(this.firstFingerTemplate, TemplateFormat.Misazo);
                     }
                     step = TextTable.cz(-716812259);
                     // A score of at least 28.0 counts as a match; finger 1 is tried first and wins
@@ -594,7 +594,7 @@ namespace Misazo.SmartCard.MyBioID
                 {
                     if (this.secondFingerTemplate != null)
                     {
-                        probe.SetData(this.secondFingerTemplate, TemplateFormat.FMD_V2);
+                        probe.SetData(this.secondFingerTemplate, TemplateFormat.Misazo);
                     }
                     step = TextTable.cz(-716812148);
                     if (this.matcher.Match(liveTemplate, probe) >= 28.0)

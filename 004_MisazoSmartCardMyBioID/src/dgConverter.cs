@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using Misazo.Biometrics;
 using Misazo.Afis.FingerCode3;
 using Misazo.SmartCard.Biometrics.Passport;
 using System.Data;
@@ -400,9 +399,9 @@ namespace Misazo.SmartCard.MyBioID
                     // Length of Fingerprint Data
                     strTemp = "81" + addLengthToHexString(strFingerData) + strFingerData + strTemp;
                     strTemp = "A0" + addLengthToHexString(strTemp) + strTemp;
-                    // Tag 89 and the position are added without a length of their own, ahead of
-                    // the A0 that holds the template.
-                    strTemp = "89" + strN + "01" + strTemp;
+                    // Tag 87 holds the position, ahead of the A0 that holds the template; it is
+                    // the position row interpretDataGroup reads.
+                    strTemp = "87" + "01" + strN + strTemp;
                     strTemp = "A0" + addLengthToHexString(strTemp) + strTemp + string.Empty;
 
                     strDG13_out += strTemp;

@@ -1,0 +1,135 @@
+using System;
+using System.Threading;
+using Misazo.Afis.FingerCode3;
+using Misazo.SmartCard.MyBioID;
+using Xunit;
+using Encoder = Misazo.Afis.FingerCode3.Encoder;
+
+namespace Security.Tests
+{
+    /// <summary>Runs on pcscd with vpcd's virtual readers and the card stand-in.</summary>
+    [Collection("card")]
+    public class SmartCardTests
+    {
+        [Fact]
+        public void BothCardKindsListTheVirtualReaders()
+        {
+            using (var mykad = new Malaysia_eID())
+            using (var cambodia = new Cambodia_eID())
+            {
+                Assert.Contains(Card.Reader, mykad.AvailableReaderNames());
+                Assert.Contains(Card.Reader, cambodia.AvailableReaderNames());
+                Assert.Equal(Card.Reader, mykad.ReaderName);
+            }
+        }
+
+        [Fact]
+        public void InsertingAndRemovingTheCardRaisesOnCardDetect()
+        {
+            using (var cambodia = new Cambodia_eID())
+            {
+                var inserted = new ManualResetEventSlim();
+                var removed = new ManualResetEventSlim();
+                cambodia.OnCardDetect += (reader, isIn) =>
+                {
+                    Assert.Equal(Card.Reader, reader);
+                    (isIn ? inserted : removed).Set();
+                };
+                Assert.True(cambodia.InitializeReader(Card.Reader, true));
+                Thread.Sleep(500);
+                using (new Card())
+                    Assert.True(inserted.Wait(10000));
+                Assert.True(removed.Wait(10000));
+            }
+        }
+
+        [Fact]
+        public void MyKadWithoutTheHiddenApplicationFailsWithItsMessage()
+        {
+            using (new Card())
+            using (var mykad = new Malaysia_eID())
+            using (var encoder = new Encoder())
+            using (var live = encoder.Encode(Prints.Finger(0, 200)))
+            {
+                mykad.AvailableReaderNames();
+                string answer = mykad.ConnectMyKad();
+                Assert.NotEqual("OK", answer);
+                Assert.False(string.IsNullOrEmpty(answer));
+                Assert.Equal(string.Empty, mykad.OriginalName);
+                Assert.Equal(string.Empty, mykad.NRIC);
+                Assert.Null(mykad.Photo);
+                Assert.Equal(0, mykad.VerifyFinger(live));
+            }
+        }
+
+        [Fact]
+        public void CambodiaCardWithoutTheHiddenApplicationFailsWithItsMessage()
+        {
+            using (new Card())
+            using (var cambodia = new Cambodia_eID())
+            using (var encoder = new Encoder())
+            using (var live = encoder.Encode(Prints.Finger(0, 200)))
+            {
+                cambodia.AvailableReaderNames();
+                string answer = cambodia.ConnectCambodia_eID();
+                Assert.False(string.IsNullOrEmpty(answer));
+                Assert.False(cambodia.GetDemographic);
+                Assert.Equal(string.Empty, cambodia.CardNo);
+                Assert.Null(cambodia.Photo);
+                Assert.False(cambodia.VerifyFinger(live, 1));
+                Assert.False(cambodia.CheckSum);
+                Assert.False(string.IsNullOrEmpty(cambodia.LastError));
+            }
+        }
+    }
+
+    public class DataGroupTests
+    {
+        const string Mrz = "P<UTOERIKSSON<<ANNA<MARIA<<<<<<<<<<<<<<<<<<<" + "L898902C36UTO7408122F1204159ZE184226B<<<<<10";
+
+        [Fact]
+        public void Dg13FieldsAndTemplatesComeBack()
+        {
+            var group = new DataGroup
+            {
+                dg13_fullName = "ស៊ុន សុខា",
+                dg13_dateOfBirth = "01.02.1990",
+                dg13_gender = "F",
+                dg13_address = "Phnom Penh",
+                dg13_expiryDate = "01.02.2030",
+                dg13_rightThumbTemplate = new byte[300],
+                dg13_leftIndexTemplate = new byte[] { 1, 2, 3 }
+            };
+            group.dg13_rightThumbTemplate[7] = 9;
+            var converter = new dgConverter(group);
+            DataGroup back = converter.interpretDataGroup(converter.getDG13());
+            Assert.Equal(group.dg13_fullName, back.dg13_fullName);
+            Assert.Equal(group.dg13_dateOfBirth, back.dg13_dateOfBirth);
+            Assert.Equal(group.dg13_gender, back.dg13_gender);
+            Assert.Equal(group.dg13_address, back.dg13_address);
+            Assert.Equal(group.dg13_expiryDate, back.dg13_expiryDate);
+            Assert.Equal(group.dg13_rightThumbTemplate, back.dg13_rightThumbTemplate);
+            Assert.Equal(group.dg13_leftIndexTemplate, back.dg13_leftIndexTemplate);
+            Assert.Null(back.dg13_leftThumbTemplate);
+        }
+
+        [Fact]
+        public void Dg1MrzFillsTheDemographicData()
+        {
+            var converter = new dgConverter(new DataGroup { dg1_MRZ = Mrz });
+            DataGroup back = converter.interpretDataGroup(converter.getDG1());
+            Assert.Equal(Mrz, back.dg1_MRZ);
+            Assert.False(back.dg1_MRZData._Error, back.dg1_MRZData._ErrorMessage);
+            Assert.Equal("ERIKSSON", back.dg1_MRZData._LastName);
+            Assert.Equal("L898902C3", back.dg1_MRZData._PassportNumber);
+        }
+
+        [Fact]
+        public void BadCheckDigitIsReported()
+        {
+            DemographicData data = DemographicData.ExtractFromPassportMRZ(Mrz.Replace("L898902C36", "L898902C35"));
+            Assert.True(data._Error);
+            Assert.Contains("Passport Number", data._ErrorMessage);
+        }
+    }
+}
