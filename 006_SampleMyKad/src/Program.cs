@@ -66,18 +66,18 @@ namespace SampleMyKad
             try
             {
                 // ==================== Capturing section
-                m_oZF1 = DeviceManager.GetDevice(DeviceIdentity.MISAZO_ZF1);
+                m_oZF1 = DeviceManager.GetDevice(DeviceIdentity.FG_ZF1);
                 m_oZF1.OnStart += new OnStart(m_oZF1_OnStart);
                 m_oZF1.OnDetect += new OnDetect(m_oZF1_OnDetect);
-                m_oZF1.CaptureMode = CaptureMode.FingerCapturing;
+                m_oZF1.CaptureMode = CaptureMode.PLAIN_FINGER;
                 
                 // set fake detection
                 if (m_bFakeDetection)
                 {
-                    m_oZF1.Property[PropertyType.ZF1_LifenessDetection] = (short)1;
+                    m_oZF1.Property[PropertyType.FG_FAKE_DETECT] = (short)1;
                 }
 
-                m_oZF1.Property[PropertyType.ZF1_LED] = (short)1;
+                m_oZF1.Property[PropertyType.FG_LEDS] = (short)1;
                 m_oZF1.Start();
                 // ==================== End of capturing section
             }
@@ -90,7 +90,7 @@ namespace SampleMyKad
         public void StartCapture()
         {
             m_oZF1.Freeze(false);
-            m_oZF1.Property[PropertyType.ZF1_LED] = (short)1;
+            m_oZF1.Property[PropertyType.FG_LEDS] = (short)1;
         }
 
         public void StopCapture()
@@ -225,9 +225,9 @@ namespace SampleMyKad
             // Liveness is checked only when the device property is above zero. InitZF1 sets it
             // only when m_bFakeDetection is true, so otherwise this depends on the device's own
             // setting.
-            if (m_oZF1.Property[PropertyType.ZF1_LifenessDetection] > 0)
+            if (m_oZF1.Property[PropertyType.FG_FAKE_DETECT] > 0)
             {
-                LifenessInfo_1 li = (LifenessInfo_1)m_oZF1.GetCurrentFrameInfo(FrameInfoTypes.LifenessInfo);
+                LifenessInfo_1 li = (LifenessInfo_1)m_oZF1.GetCurrentFrameInfo(FrameInfoTypes.E_LIFENESS_INFO_1);
                 long lgScore = (long)((LifenessInfo)li).Score;
 
                 // A score below m_lgLiveScore rejects the print before any encoding; with the
