@@ -30,6 +30,7 @@
 #define ERROR_INVALID_PARAMETER -44
 #define ERROR_PARAM_IS_READONLY -47
 #define ERROR_UNKNOWN_PARAMETER -206
+#include "putstring.h"
 
 typedef void (*LogFunc)(int level, const char *msg);
 typedef void (*ProgressFunc)(int percent, void *user);
@@ -154,18 +155,6 @@ const char *FC3GetErrorDescriptionA(int code)
     case ERROR_UNKNOWN_PARAMETER: return "Unknown property name.";
     default: return "Unknown error.";
     }
-}
-
-static int putString(const char *value, char *out, size_t *size)
-{
-    size_t need = strlen(value) + 1;
-    if (!size) return ERROR_INVALID_PARAMETER;
-    if (!out || *size < need) {
-        *size = need;
-        return ERROR_TEMPLATE_SIZE;
-    }
-    memcpy(out, value, need);
-    return SUCCESS;
 }
 
 int FC3GetVersionA(char *value, size_t *size)

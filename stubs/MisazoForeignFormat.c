@@ -24,6 +24,7 @@
 #define ERROR_INVALID_PARAMETER -44
 #define ERROR_PARAM_IS_READONLY -47
 #define ERROR_UNKNOWN_PARAMETER -206
+#include "putstring.h"
 
 typedef struct { const char *name; const char *def; int readonly; } PropDef;
 static const PropDef props[] = {
@@ -59,18 +60,6 @@ int DFFInitialize(const char *reserved)
 {
     (void)reserved;
     initialized = 1;
-    return SUCCESS;
-}
-
-static int putString(const char *value, char *out, size_t *size)
-{
-    size_t need = strlen(value) + 1;
-    if (!size) return ERROR_INVALID_PARAMETER;
-    if (!out || *size < need) {
-        *size = need;
-        return ERROR_TEMPLATE_SIZE;
-    }
-    memcpy(out, value, need);
     return SUCCESS;
 }
 
