@@ -194,8 +194,8 @@ namespace Misazo.SmartCard.MyBioID
                 }
                 if (bFoundFinger)
                 {
-                    // Length of Fingerprint Data
-                    string strTemp = "87" + strN + "01" + addLengthToHexString(strFingerData) + strFingerData;
+                    // The position (tag 87), then the image (tag 5F2E) with its length
+                    string strTemp = "87" + "01" + strN + "5F2E" + addLengthToHexString(strFingerData) + strFingerData;
                     strTemp = "A0" + addLengthToHexString(strTemp) + strTemp;
                     strDG3_out += strTemp;
                 }
@@ -257,7 +257,7 @@ namespace Misazo.SmartCard.MyBioID
             }
             // The name is prepended here, so the final order is name, then date of birth.
             strDG11_out = "5F0E" + addLengthToHexString(strHex) + strHex + strDG11_out;
-            strDG11_out = "65" + strDG11_out;
+            strDG11_out = "65" + addLengthToHexString(strDG11_out) + strDG11_out;
             strDG11_out = "6B" + addLengthToHexString(strDG11_out) + strDG11_out;
 
             return strDG11_out;
@@ -287,7 +287,7 @@ namespace Misazo.SmartCard.MyBioID
                 strHex = convertStringToHex(gr.dg12_issueAuthority);
             }
             strDG12_out = "5F19" + addLengthToHexString(strHex) + strHex + strDG12_out;
-            strDG12_out = "67" + strDG12_out;
+            strDG12_out = "67" + addLengthToHexString(strDG12_out) + strDG12_out;
             strDG12_out = "6C" + addLengthToHexString(strDG12_out) + strDG12_out;
 
             return strDG12_out;

@@ -114,6 +114,31 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void PhotoFingerImageSignatureAndDocumentGroupsComeBack()
+        {
+            var group = new DataGroup
+            {
+                dg2_facePhoto = new byte[] { 1, 2, 3 },
+                dg3_leftRing = new byte[] { 7, 7, 7 },
+                dg7_signatureImage = new byte[] { 4, 5 },
+                dg11_fullName = "ANNA MARIA",
+                dg11_dateOfBirth_yyyymmdd = "19740812",
+                dg12_issueAuthority = "UTO",
+                dg12_dateOfIssue_yyyymmdd = "20120415"
+            };
+            var converter = new dgConverter(group);
+            Assert.Equal(group.dg2_facePhoto, converter.interpretDataGroup(converter.getDG2()).dg2_facePhoto);
+            Assert.Equal(group.dg3_leftRing, converter.interpretDataGroup(converter.getDG3()).dg3_leftRing);
+            Assert.Equal(group.dg7_signatureImage, converter.interpretDataGroup(converter.getDG7()).dg7_signatureImage);
+            DataGroup dg11 = converter.interpretDataGroup(converter.getDG11());
+            Assert.Equal("ANNA MARIA", dg11.dg11_fullName);
+            Assert.Equal("19740812", dg11.dg11_dateOfBirth_yyyymmdd);
+            DataGroup dg12 = converter.interpretDataGroup(converter.getDG12());
+            Assert.Equal("UTO", dg12.dg12_issueAuthority);
+            Assert.Equal("20120415", dg12.dg12_dateOfIssue_yyyymmdd);
+        }
+
+        [Fact]
         public void Dg1MrzFillsTheDemographicData()
         {
             var converter = new dgConverter(new DataGroup { dg1_MRZ = Mrz });
