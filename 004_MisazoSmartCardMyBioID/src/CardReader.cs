@@ -68,7 +68,6 @@ namespace Misazo.SmartCard.MyBioID
     private IntPtr context = IntPtr.Zero;
     private IntPtr card = IntPtr.Zero;
     private IntPtr protocol = IntPtr.Zero;
-    private string readerName;
     private StatusCallback statusCallback;
     private Thread watcher;
     private volatile bool watching;
@@ -112,7 +111,6 @@ namespace Misazo.SmartCard.MyBioID
         if (context == IntPtr.Zero)
           context = Establish();
         Check(SCardConnect(context, reader, (IntPtr)SCARD_SHARE_SHARED, (IntPtr)(SCARD_PROTOCOL_T0 | SCARD_PROTOCOL_T1), out card, out protocol), "SCardConnect");
-        readerName = reader;
         return 1;
       }
       catch (Exception)
@@ -185,7 +183,6 @@ namespace Misazo.SmartCard.MyBioID
     /// <summary>Chooses the reader; with auto-detect a background watch reports card insertion and removal.</summary>
     internal void bx(string readerName, bool autoDetect)
     {
-      this.readerName = readerName;
       if (!autoDetect || watcher != null)
         return;
       IntPtr ctx = Establish();
