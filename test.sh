@@ -4,4 +4,5 @@ set -e
 cd "$(dirname "$0")"
 make -s -C stubs
 export LD_LIBRARY_PATH="$PWD/stubs/lib${LD_LIBRARY_PATH:+:$LD_LIBRARY_PATH}"
-xvfb-run -a dotnet test Security.sln
+dotnet build Security.sln
+xvfb-run -a dotnet test Security.sln --no-build

@@ -33,7 +33,22 @@ namespace MyKadHost
                 std.StartCapture();
 
                 IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
-                Console.WriteLine("Notice: " + System.Text.Encoding.ASCII.GetString(listener.Receive(ref from)));
+                try
+                {
+                    Console.WriteLine("Notice: " + System.Text.Encoding.ASCII.GetString(listener.Receive(ref from)));
+                }
+                catch (SocketException e) when (e.SocketErrorCode == SocketError.TimedOut)
+                {
+                    // no finger came: what a host gets with no capture, then it lets go of the scanner
+                    Console.WriteLine("No finger detected within {0} s.", listener.Client.ReceiveTimeout / 1000);
+                    Console.WriteLine("GetCapturedImage: {0} bytes", std.GetCapturedImage().Length);
+                    Console.WriteLine("GetCapturedImageQuality: " + std.GetCapturedImageQuality());
+                    std.StopCapture();
+                    std.Destroy();
+                    std.Disconnect();
+                    Environment.ExitCode = 1;
+                    return;
+                }
 
                 byte[] jpeg = std.GetCapturedImage();
                 File.WriteAllBytes("captured.jpg", jpeg);
