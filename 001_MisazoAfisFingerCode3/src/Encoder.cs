@@ -67,6 +67,8 @@ namespace Misazo.Afis.FingerCode3
             // disposes it.
             Template tReturn = new Template();
             ec = MisazoFingerCode3Wrapper.FC3Encode(handle, barrFingerImage, (UIntPtr)barrFingerImage.Length, tReturn.Handle);
+            if (ec != FC3Exception.ErrorCode.SUCCESS)
+                tReturn.Dispose();
             MisazoFingerCode3Wrapper.GenerateException(this, ec);
             return tReturn;
         }

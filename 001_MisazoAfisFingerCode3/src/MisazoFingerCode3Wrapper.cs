@@ -337,43 +337,51 @@ namespace Misazo.Afis.FingerCode3
 
             if (info.biBitCount == 8)
             {
-                //biSize specifies the number of bytes required by the DIBheader
-                if ((Int64)info.biSize + 256 * 4 > dibBytes.Length)
+                try
                 {
+                    //biSize specifies the number of bytes required by the DIBheader
+                    if ((Int64)info.biSize + 256 * 4 > dibBytes.Length)
+                    {
+                        handle.Free();
+                        return null;
+                    }
+
+                    IntPtr iptr = handle.AddrOfPinnedObject();
+
+                    Int64 Offset = (Int64)iptr + info.biSize;
+
+                    inputImage = new Bitmap(info.biWidth, info.biHeight, PixelFormat.Format8bppIndexed);
+                    ColorPalette pal = inputImage.Palette;
+                    IntPtr colorPtr = IntPtr.Zero;
+
+                    for (int j = 0; j < 256; j++)
+                    {
+                        colorPtr = new IntPtr(Offset);
+                        uint rgba = (uint)Marshal.ReadInt32(colorPtr);
+
+                        int r = (int)(rgba & 0x00FF0000) >> 0x10;
+                        int g = (int)(rgba & 0x0000FF00) >> 0x08;
+                        int bl = (int)(rgba & 0x000000FF);
+                        pal.Entries[j] = Color.FromArgb(r, g, bl);
+
+                        // according to the size of DWORD (4 byte)
+                        Offset += 4;
+                    }
+
+                    inputImage.Palette = pal;
+
+                    BitmapData bmpData = (inputImage).LockBits(new Rectangle(0, 0, inputImage.Width, inputImage.Height), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+                    Offset -= handle.AddrOfPinnedObject().ToInt64();
+
+                    Marshal.Copy(dibBytes, (int)Offset, bmpData.Scan0, bmpData.Stride * bmpData.Height);
+                    inputImage.UnlockBits(bmpData);
+                }
+                catch
+                {
+                    // an invalid size or too short pixel data must not leave the array pinned
                     handle.Free();
-                    return null;
+                    throw;
                 }
-
-                IntPtr iptr = handle.AddrOfPinnedObject();
-
-                Int64 Offset = (Int64)iptr + info.biSize;
-
-                inputImage = new Bitmap(info.biWidth, info.biHeight, PixelFormat.Format8bppIndexed);
-                ColorPalette pal = inputImage.Palette;
-                IntPtr colorPtr = IntPtr.Zero;
-
-                for (int j = 0; j < 256; j++)
-                {
-                    colorPtr = new IntPtr(Offset);
-                    uint rgba = (uint)Marshal.ReadInt32(colorPtr);
-
-                    int r = (int)(rgba & 0x00FF0000) >> 0x10;
-                    int g = (int)(rgba & 0x0000FF00) >> 0x08;
-                    int bl = (int)(rgba & 0x000000FF);
-                    pal.Entries[j] = Color.FromArgb(r, g, bl);
-
-                    // according to the size of DWORD (4 byte)
-                    Offset += 4;
-                }
-
-                inputImage.Palette = pal;
-
-                BitmapData bmpData = (inputImage).LockBits(new Rectangle(0, 0, inputImage.Width, inputImage.Height), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
-                Offset -= handle.AddrOfPinnedObject().ToInt64();
-
-                Marshal.Copy(dibBytes, (int)Offset, bmpData.Scan0, bmpData.Stride * bmpData.Height);
-                inputImage.UnlockBits(bmpData);
-
             }
             else if ((info.biBitCount == 16) && (info.biCompression == 3))
             {
@@ -397,8 +405,8 @@ namespace Misazo.Afis.FingerCode3
                 iptr = new IntPtr(iptr.ToInt64() + 2 * Marshal.SizeOf(typeof(UInt16)));
                 UInt16 pixels5B = (UInt16)Marshal.ReadInt16(iptr);
 
-                picformat565 = (pixels5R == 0x7c00) &&
-                               (pixels6G == 0x03E0) &&
+                picformat565 = (pixels5R == 0xF800) &&
+                               (pixels6G == 0x07E0) &&
                                (pixels5B == 0x001F);
             }
 
@@ -442,8 +450,8 @@ namespace Misazo.Afis.FingerCode3
                 BitmapData bmpData = inputImage.LockBits(new Rectangle(0, 0, inputImage.Width, inputImage.Height),
                                          ImageLockMode.WriteOnly, pxformat);
 
-                //bugfix MAP-3218
-                Marshal.Copy(dibBytes, Marshal.SizeOf(info), bmpData.Scan0, bmpData.Stride * bmpData.Height);
+                //bugfix MAP-3218: the pixels follow the header, the palette and, for bitfields, the three masks
+                Marshal.Copy(dibBytes, (int)(info.biSize + info.biClrUsed * 4 + (info.biCompression == 3 && info.biSize == 40 ? 12 : 0)), bmpData.Scan0, bmpData.Stride * bmpData.Height);
 
                 inputImage.UnlockBits(bmpData);
             }

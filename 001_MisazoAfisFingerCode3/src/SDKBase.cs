@@ -115,7 +115,10 @@ namespace Misazo.Afis.FingerCode3
             {
                 if (handle != IntPtr.Zero)
                 {
-                    MisazoFingerCode3Wrapper.GenerateException(this, MisazoFingerCode3Wrapper.FC3DestroyHandle(ref handle));
+                    // A failure is thrown on Dispose only: thrown from the finalizer it would end the process.
+                    FC3Exception.ErrorCode errorCode = MisazoFingerCode3Wrapper.FC3DestroyHandle(ref handle);
+                    if (disposing)
+                        MisazoFingerCode3Wrapper.GenerateException(this, errorCode);
                     // Zeroing the handle here lets later Dispose calls skip the native destroy.
                     handle = IntPtr.Zero;
                 }

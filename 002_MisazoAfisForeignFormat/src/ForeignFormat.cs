@@ -545,8 +545,10 @@ namespace Misazo.Afis.ForeignFormat
         // case a repeated Dispose does nothing.
         if (handle != IntPtr.Zero) {
           // The handle is passed by reference to the destroy call. A failure code is turned into
-          // an exception here, even when this runs from the finalizer.
-          MisazoForeignFormatWrapper.GenerateException(this, MisazoForeignFormatWrapper.DFFDestroyHandle(ref handle));
+          // an exception on Dispose only: thrown from the finalizer it would end the process.
+          DFFException.ErrorCode errorCode = MisazoForeignFormatWrapper.DFFDestroyHandle(ref handle);
+          if (disposing)
+            MisazoForeignFormatWrapper.GenerateException(this, errorCode);
           // Zeroing the handle afterwards is what makes later Dispose calls and the finalizer skip
           // the destroy.
           handle = IntPtr.Zero;

@@ -133,7 +133,9 @@ namespace Misazo.Imaging.Capturing
             int width = Marshal.ReadInt32(pImage, 4);
             int height = Math.Abs(Marshal.ReadInt32(pImage, 8));
             int bits = Marshal.ReadInt16(pImage, 14);
-            int length = headerSize + (bits == 8 ? 256 * 4 : 0) + ((width * bits + 31) / 32) * 4 * height;
+            // the palette (biClrUsed entries, 256 for 8 bits) and a BITMAPINFOHEADER's three bitfield masks lie before the pixels
+            int extra = bits == 8 ? 256 * 4 : Marshal.ReadInt32(pImage, 32) * 4 + (Marshal.ReadInt32(pImage, 16) == 3 && headerSize == 40 ? 12 : 0);
+            int length = headerSize + extra + ((width * bits + 31) / 32) * 4 * height;
             byte[] dib = new byte[length];
             Marshal.Copy(pImage, dib, 0, length);
             return MisazoFingerCode3Wrapper.ImageFrom(dib);
@@ -276,7 +278,7 @@ namespace Misazo.Imaging.Capturing
             onErrorCallback = ErrorReceive;
             onWarningCallback = WarningReceive;
             Check(Lib.SetCallbacks_func(handle, Channel, onStartCallback, onStopCallback));
-            Check(Lib.StartCapture_func(handle, Channel, captureMode, onImageCallback, onDetectCallback, onErrorCallback, onWarningCallback, null));
+            Check(Lib.StartCapture_func(handle, Channel, captureMode, onImageCallback, onDetectCallback, onErrorCallback, onWarningCallback, IntPtr.Zero));
         }
 
         public void Stop()

@@ -190,11 +190,10 @@ namespace Misazo.Imaging.Capturing
         /// <returns>RESULT</returns>
         //DRMVC3API DWORD DRMVC3_CC GetFGInfo (const int nFGHandle, PCHAR szFrameGrabberInfo, UINT* nLength)
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        public delegate uint GetFGInfo(int nFGHandle, string szFrameGrabberInfo, ref uint nLength);
+        public delegate uint GetFGInfo(int nFGHandle, StringBuilder szFrameGrabberInfo, ref uint nLength);
         /// <summary>
         /// Call this once with a zero length to learn the size needed, then again with a buffer of
-        /// that size. The text is passed as an ANSI string, the default for delegate marshalling,
-        /// to match PCHAR.
+        /// that size: a StringBuilder with that capacity, which receives the ANSI text (PCHAR).
         /// </summary>
         public GetFGInfo GetFGInfo_func { get; private set; }
 
@@ -337,12 +336,12 @@ namespace Misazo.Imaging.Capturing
         /// <returns>RESULT</returns>
         //DRMVC3API DWORD DRMVC3_CC StartCapture (const int nFGHandle, unsigned int nChannel, CaptureMode eCaptureMode, CBOnImage_VC fpOnImage, CBOnDetect_VC pfOnDetect, CBOnError_VC fpOnError, CBOnWarning_VC pfOnWarning, void* pClientData)
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        public delegate uint StartCapture(int nFGHandle, uint nChannel, CaptureMode eCaptureMode, CBOnImage_VC fpOnImage, CBOnDetect_VC pfOnDetect, CBOnError_VC fpOnError, CBOnWarning_VC pfOnWarning, [MarshalAs(UnmanagedType.AsAny)]object pClientData);
+        public delegate uint StartCapture(int nFGHandle, uint nChannel, CaptureMode eCaptureMode, CBOnImage_VC fpOnImage, CBOnDetect_VC pfOnDetect, CBOnError_VC fpOnError, CBOnWarning_VC pfOnWarning, IntPtr pClientData);
         /// <summary>
         /// The image, detect, error and warning delegates are invoked by the native capture thread,
-        /// so the caller must keep them alive until StopCapture_func returns. pClientData is
-        /// marshalled as AsAny and is handed back to those callbacks. The camera and color mode
-        /// must be set with SetCamera_func before this call.
+        /// so the caller must keep them alive until StopCapture_func returns. pClientData is a
+        /// pointer the caller keeps valid until then; it is handed back to those callbacks. The
+        /// camera and color mode must be set with SetCamera_func before this call.
         /// </summary>
         public StartCapture StartCapture_func { get; private set; }
 
@@ -672,7 +671,7 @@ namespace Misazo.Imaging.Capturing
         /// <param name="schema">The module driver</param>
         //DRMVC3API DWORD DRMVC3_CC LoadVC3Module(const DWORD moduleId, const DrmVC3_EventHandler events, const void* pClientData, DRMVC3_MODULE_SCHEMA* schema);
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        public delegate uint LoadVC3Module(UInt32 moduleId, DrmVC3_EventHandler events, [MarshalAs(UnmanagedType.AsAny)]object pClientData, ref DRMVC3_MODULE_SCHEMA schema);
+        public delegate uint LoadVC3Module(UInt32 moduleId, DrmVC3_EventHandler events, IntPtr pClientData, ref DRMVC3_MODULE_SCHEMA schema);
         /// <summary>
         /// The schema is filled in by this call and must then be passed by reference to every later
         /// version 2 call for that module. The event handler delegate must stay referenced while

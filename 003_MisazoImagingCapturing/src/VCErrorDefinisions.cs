@@ -22,10 +22,8 @@ namespace Misazo.Imaging.Capturing
         {
             Clear();
             DataSet ds = new DataSet();
-            // If ReadXml throws, the stream is not closed.
-            FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
-            ds.ReadXml(fs);
-            fs.Close();
+            using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read))
+                ds.ReadXml(fs);
 
             DataTableCollection tables = ds.Tables;
             // Rows from every table are merged, with column 0 as the code and column 1 as the
@@ -45,9 +43,8 @@ namespace Misazo.Imaging.Capturing
             Clear();
             DataSet ds = new DataSet();
             // Returns null when the resource name is not found, and ReadXml then fails.
-            Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resource);
-            ds.ReadXml(stream);
-            stream.Close();
+            using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resource))
+                ds.ReadXml(stream);
 
             DataTableCollection tables = ds.Tables;
             foreach (DataTable dt in tables)

@@ -213,7 +213,7 @@ namespace SampleMyKad
         public bool IsMatched(Byte[] thumb1, Byte[] thumb2)
         {
             // .NET does not recognize an empty byte[] as null, so an empty array is accepted as valid thumb.
-            if (thumb1.Length != 0 && thumb2.Length != 0)
+            if (thumb1 == null && thumb2 == null)
             {
                 return false;
             }

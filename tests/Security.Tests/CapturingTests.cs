@@ -2,6 +2,9 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using Misazo.Imaging.Capturing;
 using Xunit;
@@ -76,6 +79,59 @@ namespace Security.Tests
                 Assert.ThrowsAny<DeviceErrorException>(() => device.Property[PropertyType.FG_ZOOM_FACTOR]);
                 Assert.Equal(DeviceIdentity.FG_ZF1, device.GetDeviceInformations()[0].DeviceID);
                 Assert.Contains(CaptureMode.PLAIN_FINGER, device.CaptureModes);
+            }
+        }
+
+        [Fact]
+        public void DriverGivesItsDeviceInfoText()
+        {
+            VC3LibHandler lib = VC3LibHandler.GetInstance();
+            int handle = 0;
+            Assert.Equal(0u, lib.LoadFG_func((uint)DeviceIdentity.FG_ZF1, ref handle));
+            try
+            {
+                uint length = 0;
+                lib.GetFGInfo_func(handle, null, ref length);
+                var info = new StringBuilder((int)length);
+                Assert.Equal(0u, lib.GetFGInfo_func(handle, info, ref length));
+                Assert.Contains("ZF1", info.ToString());
+            }
+            finally
+            {
+                lib.UnLoadFG_func(handle);
+            }
+        }
+
+        [Fact]
+        public void BitfieldFrameIsReadAfterItsMasks()
+        {
+            // a 4x2 BITMAPINFOHEADER frame, 32 bits with the three masks after the header, all green
+            byte[] dib = new byte[40 + 12 + 32];
+            BitConverter.GetBytes(40).CopyTo(dib, 0);
+            BitConverter.GetBytes(4).CopyTo(dib, 4);
+            BitConverter.GetBytes(2).CopyTo(dib, 8);
+            BitConverter.GetBytes((short)1).CopyTo(dib, 12);
+            BitConverter.GetBytes((short)32).CopyTo(dib, 14);
+            BitConverter.GetBytes(3).CopyTo(dib, 16);
+            BitConverter.GetBytes(19685).CopyTo(dib, 24);
+            BitConverter.GetBytes(19685).CopyTo(dib, 28);
+            BitConverter.GetBytes(0xFF0000).CopyTo(dib, 40);
+            BitConverter.GetBytes(0x00FF00).CopyTo(dib, 44);
+            BitConverter.GetBytes(0x0000FF).CopyTo(dib, 48);
+            for (int i = 52; i < dib.Length; i += 4)
+                BitConverter.GetBytes(0x00FF00).CopyTo(dib, i);
+            IntPtr frame = Marshal.AllocHGlobal(dib.Length);
+            try
+            {
+                Marshal.Copy(dib, 0, frame, dib.Length);
+                var image = (Bitmap)typeof(VC3Device).GetMethod("ImageFrom", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { frame });
+                for (int y = 0; y < 2; y++)
+                    for (int x = 0; x < 4; x++)
+                        Assert.Equal(Color.Lime.ToArgb(), image.GetPixel(x, y).ToArgb());
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(frame);
             }
         }
 

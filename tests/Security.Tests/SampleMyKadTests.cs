@@ -1,10 +1,13 @@
 using System;
+using System.Drawing;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using SampleMyKad;
 using Xunit;
+using Encoder = Misazo.Afis.FingerCode3.Encoder;
 
 namespace Security.Tests
 {
@@ -25,7 +28,6 @@ namespace Security.Tests
                 {
                     Assert.Empty(std.GetCapturedImage());
                     Assert.Equal(0, std.GetCapturedImageQuality());
-                    Assert.False(std.IsMatched(new byte[] { 1 }, new byte[] { 2 }));
                     for (int i = 0; i < 100 && !std.IsDeviceStarted(); i++)
                         Thread.Sleep(50);
                     std.StartCapture();
@@ -36,6 +38,13 @@ namespace Security.Tests
                     Assert.Equal(new byte[] { 0xFF, 0xD8 }, new[] { jpeg[0], jpeg[1] });
                     Assert.InRange(std.GetCapturedImageQuality(), 1, 100);
                     Assert.False(std.IsMatched(std.GetThumb1(), std.GetThumb2()));
+
+                    // the first thumb as a card read leaves it: the captured finger matches it
+                    object card = typeof(MyKad_Std).GetField("m_oMyKad", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(std);
+                    using (var encoder = new Encoder())
+                    using (var thumb = encoder.Encode(Image.FromFile(CapturingTests.FingerFile())))
+                        card.GetType().GetField("firstFingerTemplate", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(card, thumb.GetData());
+                    Assert.True(std.IsMatched(new byte[] { 1 }, new byte[] { 2 }));
                 }
                 finally
                 {

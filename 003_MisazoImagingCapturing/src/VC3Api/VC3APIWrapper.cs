@@ -99,7 +99,7 @@ namespace Misazo.Imaging.Capturing.VC3Api
         /// for as long as the module stays loaded, or the garbage collector can collect it while
         /// the driver still calls it.
         /// </summary>
-        public static uint LoadVC3Module(uint moduleId, DrmVC3_EventHandler events, [MarshalAs(UnmanagedType.AsAny)] object pClientData, ref DRMVC3_MODULE_SCHEMA schema)
+        public static uint LoadVC3Module(uint moduleId, DrmVC3_EventHandler events, IntPtr pClientData, ref DRMVC3_MODULE_SCHEMA schema)
         {
             return VC3LibHandler.GetInstance().LoadVC3Module_func.Invoke(moduleId, events, pClientData, ref schema);
         }
