@@ -270,7 +270,7 @@ namespace Misazo.SmartCard.MyBioID
         this.VerifyCardAtDG1 = this.ValidadeDigit(str.Substring(38, 6), int.Parse(str.Substring(44, 1)));
         this.mNationality = str.Substring(45, 3).Replace(TextTable.cz(-716810133), string.Empty);
         this.mOptionalData2 = str.Substring(48, 11).Replace(TextTable.cz(-716810133), string.Empty);
-        this.VerifyPersonalAtDG11 = this.ValidadeDigit(str.Substring(5, 10) + str.Substring(30, 7) + str.Substring(38, 7), int.Parse(str.Substring(59, 1)));
+        this.VerifyPersonalAtDG11 = this.ValidadeDigit(str.Substring(5, 25) + str.Substring(30, 7) + str.Substring(38, 7) + str.Substring(48, 11), int.Parse(str.Substring(59, 1)));
         string[] strArray = str.Substring(60, 30).Replace('<', ' ').Trim().Replace(TextTable.cz(-716810213), TextTable.cz(-716810206)).Split('-');
         this.mSurname = strArray[0];
         if (strArray.Length > 1)
@@ -372,24 +372,25 @@ namespace Misazo.SmartCard.MyBioID
     private string[] ReadersAvailable()
     {
       string[] str1;
+      // A reader of its own, so that one set up by InitializeReader stays as it is.
+      CardReader cardReader = new CardReader();
       try
       {
         string str2 = string.Empty;
-        this.readerObj = new CardReader();
-        string[] strArray = this.readerObj.bz();
+        string[] strArray = cardReader.bz();
         if (strArray.Length != 0)
         {
           foreach (string str3 in strArray)
             str2 = str2 + TextTable.cz(-716809379) + str3;
           this.m_ReaderName = strArray[0];
         }
-        this.readerObj.it();
-        this.readerObj = (CardReader) null;
+        cardReader.it();
         this.WriteDebugLog(this.mStep + str2);
         str1 = strArray;
       }
       catch (Exception ex)
       {
+        cardReader.it();
         this.WriteDebugLog(this.mStep + ex.Message);
         str1 = (string[]) null;
       }
@@ -468,6 +469,8 @@ namespace Misazo.SmartCard.MyBioID
           if (num2 == 0)
           {
             this.readerObj.bx(TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + (num1 - int32).ToString(TextTable.cz(-716809227)), ref Resp, ref Message);
+            if (Message != TextTable.cz(-716809440))
+              throw new Exception(Message);
             dataString += this.readerObj.bx(Resp);
             this.WriteDebugLog(dataString);
           }
@@ -478,6 +481,8 @@ namespace Misazo.SmartCard.MyBioID
               if (index == 0)
               {
                 this.readerObj.bx(TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + TextTable.cz(-716809220), ref Resp, ref Message);
+                if (Message != TextTable.cz(-716809440))
+                  throw new Exception(Message);
                 string data;
                 dataString = dataString + (data = this.readerObj.bx(Resp));
                 int32 += 250;
@@ -487,6 +492,8 @@ namespace Misazo.SmartCard.MyBioID
               else if (index == num2)
               {
                 this.readerObj.bx(TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + (num1 - int32).ToString(TextTable.cz(-716809227)), ref Resp, ref Message);
+                if (Message != TextTable.cz(-716809440))
+                  throw new Exception(Message);
                 string data;
                 dataString = dataString + (data = this.readerObj.bx(Resp));
                 this.WriteDebugLog(this.mStep + TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + (num1 - int32).ToString(TextTable.cz(-716809227)));
@@ -495,6 +502,8 @@ namespace Misazo.SmartCard.MyBioID
               else
               {
                 this.readerObj.bx(TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + TextTable.cz(-716809220), ref Resp, ref Message);
+                if (Message != TextTable.cz(-716809440))
+                  throw new Exception(Message);
                 string data;
                 dataString = dataString + (data = this.readerObj.bx(Resp));
                 int32 += 250;
@@ -580,7 +589,7 @@ namespace Misazo.SmartCard.MyBioID
 
     private void Cambodia_eID_CardEvent(string ReaderName, bool Inserted)
     {
-      this.OnCardDetect(ReaderName, Inserted);
+      this.OnCardDetect?.Invoke(ReaderName, Inserted);
     }
 
     public bool InitializeReader(string sReaderName, bool bAutoDetect)
@@ -588,6 +597,8 @@ namespace Misazo.SmartCard.MyBioID
       try
       {
         this.mError = string.Empty;
+        if (this.readerObj != null)
+          this.readerObj.it();
         this.readerObj = new CardReader();
         this.readerObj.bx(sReaderName, bAutoDetect);
         if (bAutoDetect)

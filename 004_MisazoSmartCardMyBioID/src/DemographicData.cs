@@ -133,13 +133,16 @@ namespace Misazo.SmartCard.MyBioID
 				sMRZ = sMRZ.Replace( "\r", String.Empty );
 				sMRZ = sMRZ.Replace( "\n", String.Empty );
 				sMRZ = sMRZ.Replace( "\r\n", String.Empty );
-				// The document code is looked for at index 2, so the first two characters of the
+				// A bare MRZ (P with 88, I with 72 or 90 characters) is taken as it is. Otherwise the
+				// document code is looked for at index 2, so the first two characters of the
 				// input are skipped. A type P input keeps 88 characters from there, so the input
 				// must have at least 90 characters or Substring throws and the general catch
 				// reports a checksum failure.
-				if( sMRZ[ 2 ] == 'P' )
+				bool bare = ( sMRZ[ 0 ] == 'P' && sMRZ.Length == 88 ) ||
+							( sMRZ[ 0 ] == 'I' && ( sMRZ.Length == 72 || sMRZ.Length == 90 ) );
+				if( !bare && sMRZ[ 2 ] == 'P' )
 					sMRZ = sMRZ.Substring( 2, 88 );
-				else if( sMRZ[ 2 ] == 'I' )
+				else if( !bare && sMRZ[ 2 ] == 'I' )
 				{
 					if( sMRZ.Length == 76 )
 						sMRZ = sMRZ.Substring( 2, 72 );
@@ -174,12 +177,11 @@ namespace Misazo.SmartCard.MyBioID
 					passport._ErrorMessage = passport._ErrorMessage + "Invalid Document Type specified in the MRZ, the document type specified in the MRZ should be either P or I";
 					passport._Error = true;
 				}
-				// The object filled in above is replaced here by a fresh one from the type parser,
-				// so the length error flag and message are dropped. Only the messages from
-				// CheckType_P or CheckType_I are returned.
-				if( sMRZ[ 0 ] == 'P' )
+				// Without a length error the object is replaced here by a fresh one from the type
+				// parser, which carries the messages from CheckType_P or CheckType_I.
+				if( !passport._Error && sMRZ[ 0 ] == 'P' )
 					passport = CheckType_P( sMRZ );
-				else if( sMRZ[ 0 ] == 'I' )
+				else if( !passport._Error && sMRZ[ 0 ] == 'I' )
 					passport = CheckType_I( sMRZ );
 			}
 			catch( FormatException )
@@ -207,7 +209,7 @@ namespace Misazo.SmartCard.MyBioID
             		// Offsets below are relative to the two-character-trimmed, 88-character
             		// string: code at 0, issuer at 2-4, name at 5-43, number at 44-52 with its
             		// check digit at 53, nationality 54-56, birth 57-62 with check 63, sex 64,
-            		// expiry 65-70 with check 71, personal number 72-84, its check 86 and the
+            		// expiry 65-70 with check 71, personal number 72-85, its check 86 and the
             		// overall check 87.
             		DemographicData passport	=	new DemographicData();
 			try
@@ -271,7 +273,7 @@ namespace Misazo.SmartCard.MyBioID
 					passport._ErrorMessage		=passport._ErrorMessage	+ "Invalid Check Sum Value for the Expiry Date. ";
                     passport._Error = true;
 				}
-				passport._PersonalNumber	=	sData.Substring( 72, 13 );		//Citiizen Personal Number
+				passport._PersonalNumber	=	sData.Substring( 72, 14 );		//Citiizen Personal Number
 				passport._PersonalNumber	=	passport._PersonalNumber.Replace(
 													new Char().ToString(),
 													String.Empty );
@@ -390,24 +392,26 @@ namespace Misazo.SmartCard.MyBioID
 					passport._ErrorMessage	= passport._ErrorMessage + "Invalid Check Sum Value for the Personal Number. ";
                     passport._Error = true;
 				}                                                               //CheckSUM
-                                // The overall check spans the number with its check (5-14), birth
-                                // with check (30-36) and 38-58.
-                                string composite = sData.Substring( 5, 10 ) + sData.Substring( 30, 7 ) + sData.Substring( 38, 21 );
+                                // The overall check spans the number with its check and the optional
+                                // data (5-29), birth with check (30-36), expiry with check (38-44)
+                                // and 48-58.
+                                string composite = sData.Substring( 5, 25 ) + sData.Substring( 30, 7 ) + sData.Substring( 38, 7 ) +
+                                    sData.Substring( 48, 11 );
                                 int overallchecksum = int.Parse(sData[59].ToString());
                                 if (!CheckSum(composite, overallchecksum))
                                 {
                                     passport._ErrorMessage = passport._ErrorMessage + "Invalid Overall Check Sum Value for the Passport. ";
                                     passport._Error         = true;
 				}				
-				// The name is split on single '<' with no double-filler handling, so every part
-				// after the first goes into the first name with a trailing space.
-				string[] data				=	sData.Substring( 60, 30 ).Split( '<' );	//Passport Holder's name
-				passport._LastName			=	data[ 0 ];									//Separate firstname  and lastname
+				// The double filler "<<" splits the surname from the given names, as for type P.
+				string[] data				=	sData.Substring( 60, 30 ).Split( new string[]{ "<<" }, StringSplitOptions.None );	//Passport Holder's name
+				passport._LastName			=	data[ 0 ].Replace( '<', ' ' );				//Separate firstname  and lastname
 				for( int n = 1; n < data.Length; n++ )
 				{
 					if( data[ n ] != String.Empty )
 						passport._FirstName	+=	data[ n ] + " ";
 				}
+				passport._FirstName			=	passport._FirstName.Replace( '<', ' ' ).Trim();
 			}
 			catch( FormatException )
 			{
@@ -440,13 +444,14 @@ namespace Misazo.SmartCard.MyBioID
 				passport._Country					=	passport._Country.Replace(
 														new Char().ToString(),
 														String.Empty );
-				string[] data						=	sData.Substring( 5, 31 ).Split( '<' );
-				passport._LastName					=	data[ 0 ];//separate firstname, lastname and middle name
+				string[] data						=	sData.Substring( 5, 31 ).Split( new string[]{ "<<" }, StringSplitOptions.None );
+				passport._LastName					=	data[ 0 ].Replace( '<', ' ' );//separate firstname, lastname and middle name
 				for( int n = 1; n < data.Length; n++ )
 				{
 					if( data[ n ] != String.Empty )
 						passport._FirstName			+=	data[ n ] + " ";
 				}
+				passport._FirstName					=	passport._FirstName.Replace( '<', ' ' ).Trim();
 				passport._PassportNumber			=	sData.Substring( 36, 9 );	//Passport Number
 				passport._PassportNumber			=	passport._PassportNumber.Replace(
 														new Char().ToString(),
@@ -584,16 +589,15 @@ namespace Misazo.SmartCard.MyBioID
 			try
 			{
                 string[] f =    {
-                                    "dd mmmm yyyy",
-                                    "dd mmmm yy"
+                                    "yyMMdd"
                                 };
 				// Any parse failure falls through to the catch, which hands back the input
-				// unchanged. In these formats "mm" means minutes, not months.
+				// unchanged.
 				System.DateTime d = DateTime.ParseExact( sData,
 					f,
 					new System.Globalization.CultureInfo( "en-US" ),
 					System.Globalization.DateTimeStyles.None );
-				return ( d.ToString( "dd mmmm yyyy" ) );
+				return ( d.ToString( "dd MMMM yyyy" ) );
 			}
 			catch
 			{

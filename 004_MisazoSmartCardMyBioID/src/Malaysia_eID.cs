@@ -120,13 +120,14 @@ namespace Misazo.SmartCard.MyBioID
         {
             string readerList;
             string[] readers;
+            // A reader of its own, so that a connected one stays as it is.
+            CardReader listingReader = new CardReader();
             try
             {
                 readerList = string.Empty;
-                this.reader = new CardReader();
                 // The first reader found becomes the default for Connect; an empty list leaves the
                 // previous name unchanged.
-                string[] foundReaders = this.reader.bz();
+                string[] foundReaders = listingReader.bz();
                 if (foundReaders.Length != 0)
                 {
                     foreach (string name in foundReaders)
@@ -137,13 +138,13 @@ namespace Misazo.SmartCard.MyBioID
                 }
                 // The reader object used for listing is closed right away, so Connect must open
                 // its own.
-                this.reader.it();
-                this.reader = null;
+                listingReader.it();
                 this.WriteLog(this.currentOperation + readerList);
                 readers = foundReaders;
             }
             catch (Exception exception)
             {
+                listingReader.it();
                 this.WriteLog(this.currentOperation + exception.Message);
                 // A failure returns null, not an empty array; callers must check for both.
                 readers = null;
@@ -243,8 +244,8 @@ namespace Misazo.SmartCard.MyBioID
                         this.reader.bx(TextTable.cz(-716812181), ref response, ref status);
                         // Sized for 16 reads of at most 250 bytes (16 × 250 = 4000); a longer
                         // reply overruns the array and the catch below returns null instead of the
-                        // photo.
-                        this.photoData = new byte[0xfa0];
+                        // photo. The cache is set only once every chunk has been read.
+                        photo = new byte[0xfa0];
                         offset = 0;
                         if (status.Substring(0, 2) == TextTable.cz(-716812278))
                         {
@@ -257,12 +258,12 @@ namespace Misazo.SmartCard.MyBioID
                                 this.reader.bx(TextTable.cz(-716812242), ref response, ref status);
                                 for (int j = 0; j < response.Length; j++)
                                 {
-                                    this.photoData[offset] = response[j];
+                                    photo[offset] = response[j];
                                     offset++;
                                 }
                             }
                             step = TextTable.cz(-716812231);
-                            photo = this.photoData;
+                            this.photoData = photo;
                         }
                         else
                         {

@@ -823,9 +823,10 @@ namespace Misazo.SmartCard.MyBioID
                 foreach (char chTmp in sValue_in.ToCharArray())
                 {
                     Int32 intAscii = System.Convert.ToInt32(chTmp);
-                    // Each character's code is written in hex without padding. It is one byte per
-                    // character only for codes 10 to FF. Example: "AB" gives "4142".
-                    hexValue += intAscii.ToString("X");
+                    // Each character is written as one byte, two hex digits, as ConvertHexToString
+                    // reads it; a code above FF has no such byte and is written as '?'.
+                    // Example: "AB" gives "4142".
+                    hexValue += (intAscii > 0xFF ? (Int32)'?' : intAscii).ToString("X2");
                 }
             }
             return hexValue;

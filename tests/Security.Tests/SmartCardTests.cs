@@ -136,6 +136,11 @@ namespace Security.Tests
             DataGroup dg12 = converter.interpretDataGroup(converter.getDG12());
             Assert.Equal("UTO", dg12.dg12_issueAuthority);
             Assert.Equal("20120415", dg12.dg12_dateOfIssue_yyyymmdd);
+            // a letter outside Latin-1 keeps the group readable
+            var named = new dgConverter(new DataGroup { dg11_fullName = "ŁUCJA", dg11_dateOfBirth_yyyymmdd = "19740812" });
+            dg11 = named.interpretDataGroup(named.getDG11());
+            Assert.Equal("?UCJA", dg11.dg11_fullName);
+            Assert.Equal("19740812", dg11.dg11_dateOfBirth_yyyymmdd);
         }
 
         [Fact]
@@ -147,6 +152,27 @@ namespace Security.Tests
             Assert.False(back.dg1_MRZData._Error, back.dg1_MRZData._ErrorMessage);
             Assert.Equal("ERIKSSON", back.dg1_MRZData._LastName);
             Assert.Equal("L898902C3", back.dg1_MRZData._PassportNumber);
+        }
+
+        [Fact]
+        public void EachMrzLayoutIsReadWithItsChecks()
+        {
+            // a passport of an issuer starting with I whose personal number fills all 14 places
+            DemographicData p = DemographicData.ExtractFromPassportMRZ("P<ITAROSSI<<MARIA<<<<<<<<<<<<<<<<<<<<<<<<<<<" + "YA12345676ITA8503150F3001019AB1234567890CD72");
+            Assert.False(p._Error, p._ErrorMessage);
+            Assert.Equal("ITA", p._Country);
+            Assert.Equal("AB1234567890CD", p._PersonalNumber);
+            // 90 characters with optional data, 72 characters; both with a surname of three parts
+            DemographicData td1 = DemographicData.ExtractFromPassportMRZ("I<UTOD231458907XYZ7<<<<<<<<<<<" + "7408122F1204159UTO<<<<<<<<<<<5" + "DE<LA<CRUZ<<ANNA<MARIA<<<<<<<<");
+            DemographicData td2 = DemographicData.ExtractFromPassportMRZ("I<UTODE<LA<CRUZ<<ANNA<MARIA<<<<<<<<<" + "D231458907UTO7408122F1204159<<<<<<<6");
+            foreach (DemographicData d in new[] { td1, td2 })
+            {
+                Assert.False(d._Error, d._ErrorMessage);
+                Assert.Equal("DE LA CRUZ", d._LastName);
+                Assert.Equal("ANNA MARIA", d._FirstName);
+            }
+            Assert.True(DemographicData.ExtractFromPassportMRZ("I<UTODE<LA<CRUZ<<ANNA<MARIA<<<<<<<<<" + "D231458907UTO7408122F1204159<<<<")._Error);
+            Assert.Equal("12 August 1974", DemographicData.DateFormatString("740812"));
         }
 
         [Fact]
