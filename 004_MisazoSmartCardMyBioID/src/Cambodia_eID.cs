@@ -46,18 +46,18 @@ namespace Misazo.SmartCard.MyBioID
     private bool VerifyPersonalAtDG11 = false;
     private bool validCard = false;
     private bool initialized = false;
-    private byte[] mFacePhoto = (byte[]) null;
-    private byte[] mSignature = (byte[]) null;
-    private byte[] mRightThumb = (byte[]) null;
-    private byte[] mRightIndex = (byte[]) null;
-    private byte[] mRightMiddle = (byte[]) null;
-    private byte[] mRightRing = (byte[]) null;
-    private byte[] mRightLittle = (byte[]) null;
-    private byte[] mLeftThumb = (byte[]) null;
-    private byte[] mLeftIndex = (byte[]) null;
-    private byte[] mLeftMiddle = (byte[]) null;
-    private byte[] mLeftRing = (byte[]) null;
-    private byte[] mLeftLittle = (byte[]) null;
+    private byte[] mFacePhoto = null;
+    private byte[] mSignature = null;
+    private byte[] mRightThumb = null;
+    private byte[] mRightIndex = null;
+    private byte[] mRightMiddle = null;
+    private byte[] mRightRing = null;
+    private byte[] mRightLittle = null;
+    private byte[] mLeftThumb = null;
+    private byte[] mLeftIndex = null;
+    private byte[] mLeftMiddle = null;
+    private byte[] mLeftRing = null;
+    private byte[] mLeftLittle = null;
     private CardReader readerObj;
     private dgConverter dgConvert;
     private Encoder fpEncoder;
@@ -92,7 +92,7 @@ namespace Misazo.SmartCard.MyBioID
     public void Dispose()
     {
       this.Dispose(true);
-      GC.SuppressFinalize((object) this);
+      GC.SuppressFinalize(this);
     }
 
     public void Dispose(bool disposer)
@@ -107,8 +107,8 @@ namespace Misazo.SmartCard.MyBioID
           this.fpMatcher.Dispose();
         if (this.readerObj != null)
         {
-          this.readerObj.it();
-          this.readerObj = (CardReader) null;
+          this.readerObj.Release();
+          this.readerObj = null;
         }
         this.WriteDebugLog(TextTable.cz(-716809750));
       }
@@ -123,8 +123,8 @@ namespace Misazo.SmartCard.MyBioID
       {
         if (this.readerObj != null)
         {
-          this.readerObj.it();
-          this.readerObj = (CardReader) null;
+          this.readerObj.Release();
+          this.readerObj = null;
         }
         this.mCardType = string.Empty;
         this.mIssueCountry = string.Empty;
@@ -152,18 +152,18 @@ namespace Misazo.SmartCard.MyBioID
         this.mKhmer_Profession = string.Empty;
         this.mKhmer_ContactName = string.Empty;
         this.mKhmer_ContactAddress = string.Empty;
-        this.mFacePhoto = (byte[]) null;
-        this.mSignature = (byte[]) null;
-        this.mRightThumb = (byte[]) null;
-        this.mRightIndex = (byte[]) null;
-        this.mRightMiddle = (byte[]) null;
-        this.mRightRing = (byte[]) null;
-        this.mRightLittle = (byte[]) null;
-        this.mLeftThumb = (byte[]) null;
-        this.mLeftIndex = (byte[]) null;
-        this.mLeftMiddle = (byte[]) null;
-        this.mLeftRing = (byte[]) null;
-        this.mLeftLittle = (byte[]) null;
+        this.mFacePhoto = null;
+        this.mSignature = null;
+        this.mRightThumb = null;
+        this.mRightIndex = null;
+        this.mRightMiddle = null;
+        this.mRightRing = null;
+        this.mRightLittle = null;
+        this.mLeftThumb = null;
+        this.mLeftIndex = null;
+        this.mLeftMiddle = null;
+        this.mLeftRing = null;
+        this.mLeftLittle = null;
         this.VerifyDocAtDG1 = false;
         this.VerifyCardAtDG1 = false;
         this.VerifyPassportAtDG1 = false;
@@ -191,25 +191,25 @@ namespace Misazo.SmartCard.MyBioID
 
     private bool ValidadeDigit(string data, int cd)
     {
-      int num1 = 0;
-      int num2 = 7;
+      int sum = 0;
+      int weight = 7;
       for (int index = 0; index < data.Length; ++index)
       {
-        num1 += num2 * this.getIntFromHex(data[index]);
-        switch (num2)
+        sum += weight * this.getIntFromHex(data[index]);
+        switch (weight)
         {
           case 1:
-            num2 = 7;
+            weight = 7;
             break;
           case 3:
-            num2 = 1;
+            weight = 1;
             break;
           case 7:
-            num2 = 3;
+            weight = 3;
             break;
         }
       }
-      return cd == num1 % 10;
+      return cd == sum % 10;
     }
 
     private void WriteDebugLog(string logString)
@@ -221,7 +221,7 @@ namespace Misazo.SmartCard.MyBioID
         DateTime now = DateTime.Now;
         string str = this.debugFilePath + TextTable.cz(-716809828) + DateTime.Now.ToString(TextTable.cz(-716809820)) + TextTable.cz(-716809803);
         FileStream fileStream = !File.Exists(str) ? new FileStream(str, FileMode.OpenOrCreate, FileAccess.Write) : new FileStream(str, FileMode.Append, FileAccess.Write);
-        StreamWriter streamWriter = new StreamWriter((Stream) fileStream);
+        StreamWriter streamWriter = new StreamWriter(fileStream);
         streamWriter.WriteLine(this.version + TextTable.cz(-716810170) + now.ToString(TextTable.cz(-716810167)) + logString);
         streamWriter.Flush();
         fileStream.Close();
@@ -239,7 +239,7 @@ namespace Misazo.SmartCard.MyBioID
         if (File.Exists(path))
           File.Delete(path);
         FileStream fileStream = new FileStream(path, FileMode.CreateNew, FileAccess.Write);
-        BinaryWriter binaryWriter = new BinaryWriter((Stream) fileStream);
+        BinaryWriter binaryWriter = new BinaryWriter(fileStream);
         binaryWriter.Write(data);
         binaryWriter.Close();
         fileStream.Close();
@@ -261,12 +261,12 @@ namespace Misazo.SmartCard.MyBioID
         this.mOptionalData1 = str.Substring(15, 15).Replace(TextTable.cz(-716810133), string.Empty);
         this.mDateofBirth = str.Substring(30, 6);
         if (this.mDateofBirth.Length == 6)
-          this.mDateofBirth = DateTime.ParseExact(this.mDateofBirth.Substring(4, 2) + TextTable.cz(-716810125) + this.mDateofBirth.Substring(2, 2) + TextTable.cz(-716810125) + this.mDateofBirth.Substring(0, 2), TextTable.cz(-716810117), (IFormatProvider) CultureInfo.InvariantCulture).ToString(TextTable.cz(-716810232));
+          this.mDateofBirth = DateTime.ParseExact(this.mDateofBirth.Substring(4, 2) + TextTable.cz(-716810125) + this.mDateofBirth.Substring(2, 2) + TextTable.cz(-716810125) + this.mDateofBirth.Substring(0, 2), TextTable.cz(-716810117), CultureInfo.InvariantCulture).ToString(TextTable.cz(-716810232));
         this.VerifyPassportAtDG1 = this.ValidadeDigit(str.Substring(30, 6), int.Parse(str.Substring(36, 1)));
         this.mGender = str.Substring(37, 1).Replace('<', 'U');
         this.mCardExpiry = str.Substring(38, 6);
         if (this.mCardExpiry.Length == 6)
-          this.mCardExpiry = DateTime.ParseExact(this.mCardExpiry.Substring(4, 2) + TextTable.cz(-716810125) + this.mCardExpiry.Substring(2, 2) + TextTable.cz(-716810125) + this.mCardExpiry.Substring(0, 2), TextTable.cz(-716810117), (IFormatProvider) CultureInfo.InvariantCulture).ToString(TextTable.cz(-716810232));
+          this.mCardExpiry = DateTime.ParseExact(this.mCardExpiry.Substring(4, 2) + TextTable.cz(-716810125) + this.mCardExpiry.Substring(2, 2) + TextTable.cz(-716810125) + this.mCardExpiry.Substring(0, 2), TextTable.cz(-716810117), CultureInfo.InvariantCulture).ToString(TextTable.cz(-716810232));
         this.VerifyCardAtDG1 = this.ValidadeDigit(str.Substring(38, 6), int.Parse(str.Substring(44, 1)));
         this.mNationality = str.Substring(45, 3).Replace(TextTable.cz(-716810133), string.Empty);
         this.mOptionalData2 = str.Substring(48, 11).Replace(TextTable.cz(-716810133), string.Empty);
@@ -294,12 +294,12 @@ namespace Misazo.SmartCard.MyBioID
           if (dataType == TextTable.cz(-716810020))
           {
             int index = dataString.IndexOf(TextTable.cz(-716810092));
-            this.mFacePhoto = this.readerObj.bx(dataString.Substring(index, dataString.Length - index));
+            this.mFacePhoto = this.readerObj.FromHex(dataString.Substring(index, dataString.Length - index));
           }
           else if (dataType == TextTable.cz(-716810009))
           {
             int index = dataString.IndexOf(TextTable.cz(-716810092));
-            this.mSignature = this.readerObj.bx(dataString.Substring(index, dataString.Length - index));
+            this.mSignature = this.readerObj.FromHex(dataString.Substring(index, dataString.Length - index));
           }
           else if (dataType == TextTable.cz(-716810002))
           {
@@ -338,14 +338,14 @@ namespace Misazo.SmartCard.MyBioID
             this.mLeftMiddle = dataGroup.dg13_leftMiddleTemplate;
             this.mLeftRing = dataGroup.dg13_leftRingTemplate;
             this.mLeftLittle = dataGroup.dg13_leftLittleTemplate;
-            this.dgConvert = (dgConverter) null;
+            this.dgConvert = null;
             this.validCard = true;
           }
         }
         else
         {
-          int num2 = dataString.IndexOf(TextTable.cz(-716810109)) + 4;
-          this.ParseMRZData(this.readerObj.bx(dataString.Substring(num2 + 2, int.Parse(dataString.Substring(num2, 2), NumberStyles.HexNumber) * 2)));
+          int lengthAt = dataString.IndexOf(TextTable.cz(-716810109)) + 4;
+          this.ParseMRZData(this.readerObj.FromHex(dataString.Substring(lengthAt + 2, int.Parse(dataString.Substring(lengthAt, 2), NumberStyles.HexNumber) * 2)));
         }
       }
       catch (Exception ex)
@@ -359,9 +359,9 @@ namespace Misazo.SmartCard.MyBioID
     {
       try
       {
-        int num = dataString.LastIndexOf(id) + id.Length;
-        int int32 = int.Parse(dataString.Substring(num, 2), NumberStyles.HexNumber);
-        return this.readerObj.iu(dataString.Substring(num + 2, int32 * 2));
+        int lengthAt = dataString.LastIndexOf(id) + id.Length;
+        int length = int.Parse(dataString.Substring(lengthAt, 2), NumberStyles.HexNumber);
+        return this.readerObj.HexToText(dataString.Substring(lengthAt + 2, length * 2));
       }
       catch
       {
@@ -371,30 +371,30 @@ namespace Misazo.SmartCard.MyBioID
 
     private string[] ReadersAvailable()
     {
-      string[] str1;
+      string[] readers;
       // A reader of its own, so that one set up by InitializeReader stays as it is.
       CardReader cardReader = new CardReader();
       try
       {
-        string str2 = string.Empty;
-        string[] strArray = cardReader.bz();
-        if (strArray.Length != 0)
+        string readerList = string.Empty;
+        string[] foundReaders = cardReader.ListReaders();
+        if (foundReaders.Length != 0)
         {
-          foreach (string str3 in strArray)
-            str2 = str2 + TextTable.cz(-716809379) + str3;
-          this.m_ReaderName = strArray[0];
+          foreach (string name in foundReaders)
+            readerList = readerList + TextTable.cz(-716809379) + name;
+          this.m_ReaderName = foundReaders[0];
         }
-        cardReader.it();
-        this.WriteDebugLog(this.mStep + str2);
-        str1 = strArray;
+        cardReader.Release();
+        this.WriteDebugLog(this.mStep + readerList);
+        readers = foundReaders;
       }
       catch (Exception ex)
       {
-        cardReader.it();
+        cardReader.Release();
         this.WriteDebugLog(this.mStep + ex.Message);
-        str1 = (string[]) null;
+        readers = null;
       }
-      return str1;
+      return readers;
     }
 
     private string ConnectCard()
@@ -404,7 +404,7 @@ namespace Misazo.SmartCard.MyBioID
       this.readerObj = new CardReader();
       try
       {
-        if (this.readerObj.iv(this.m_ReaderName) != 1)
+        if (this.readerObj.Connect(this.m_ReaderName) != 1)
           throw new Exception(TextTable.cz(-716809372));
         str = this.Get_Master_File();
         if (str != TextTable.cz(-716809367))
@@ -425,7 +425,7 @@ namespace Misazo.SmartCard.MyBioID
       {
         byte[] Resp = null;
         string Message = string.Empty;
-        this.readerObj.bx(TextTable.cz(-716809469), ref Resp, ref Message);
+        this.readerObj.Transmit(TextTable.cz(-716809469), ref Resp, ref Message);
         if (Message == TextTable.cz(-716809440))
           return TextTable.cz(-716809367);
         throw new Exception(Message);
@@ -438,15 +438,15 @@ namespace Misazo.SmartCard.MyBioID
 
     private int calculateDataLen(string data)
     {
-      int num = 0;
+      int length = 0;
       try
       {
-        num = !(data.Substring(2, 2) == TextTable.cz(-716809419)) ? int.Parse(data.Substring(2, 2), NumberStyles.HexNumber) + 2 : int.Parse(data.Substring(4, 4), NumberStyles.HexNumber) + 4;
+        length = !(data.Substring(2, 2) == TextTable.cz(-716809419)) ? int.Parse(data.Substring(2, 2), NumberStyles.HexNumber) + 2 : int.Parse(data.Substring(4, 4), NumberStyles.HexNumber) + 4;
       }
       catch
       {
       }
-      return num;
+      return length;
     }
 
     private bool ReadData(string dataType)
@@ -457,57 +457,56 @@ namespace Misazo.SmartCard.MyBioID
           throw new Exception(TextTable.cz(-716809412));
         byte[] Resp = null;
         string Message = string.Empty;
-        this.readerObj.bx(TextTable.cz(-716809279) + dataType + TextTable.cz(-716809270), ref Resp, ref Message);
+        this.readerObj.Transmit(TextTable.cz(-716809279) + dataType + TextTable.cz(-716809270), ref Resp, ref Message);
         if (Message == TextTable.cz(-716809440))
         {
-          string dataString = this.readerObj.bx(Resp);
-          int num1 = this.calculateDataLen(dataString);
+          string dataString = this.readerObj.ToHex(Resp);
+          int dataLength = this.calculateDataLen(dataString);
           string id = dataString.Substring(0, 2);
-          this.WriteDebugLog(this.mStep + dataType + TextTable.cz(-716809251) + num1.ToString(TextTable.cz(-716809246)));
-          int int32 = int.Parse(TextTable.cz(-716809270), NumberStyles.HexNumber);
-          int num2 = (num1 - int32) / 250;
-          if (num2 == 0)
+          this.WriteDebugLog(this.mStep + dataType + TextTable.cz(-716809251) + dataLength.ToString(TextTable.cz(-716809246)));
+          int offset = int.Parse(TextTable.cz(-716809270), NumberStyles.HexNumber);
+          int chunks = (dataLength - offset) / 250;
+          if (chunks == 0)
           {
-            this.readerObj.bx(TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + (num1 - int32).ToString(TextTable.cz(-716809227)), ref Resp, ref Message);
+            this.readerObj.Transmit(TextTable.cz(-716809279) + offset.ToString(TextTable.cz(-716809246)) + (dataLength - offset).ToString(TextTable.cz(-716809227)), ref Resp, ref Message);
             if (Message != TextTable.cz(-716809440))
               throw new Exception(Message);
-            dataString += this.readerObj.bx(Resp);
+            dataString += this.readerObj.ToHex(Resp);
             this.WriteDebugLog(dataString);
           }
           else
           {
-            for (int index = 0; index <= num2; ++index)
+            for (int index = 0; index <= chunks; ++index)
             {
               if (index == 0)
               {
-                this.readerObj.bx(TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + TextTable.cz(-716809220), ref Resp, ref Message);
+                this.readerObj.Transmit(TextTable.cz(-716809279) + offset.ToString(TextTable.cz(-716809246)) + TextTable.cz(-716809220), ref Resp, ref Message);
                 if (Message != TextTable.cz(-716809440))
                   throw new Exception(Message);
-                string data;
-                dataString = dataString + (data = this.readerObj.bx(Resp));
-                int32 += 250;
-                this.WriteDebugLog(this.mStep + TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + TextTable.cz(-716809220));
+                dataString += this.readerObj.ToHex(Resp);
+                offset += 250;
+                this.WriteDebugLog(this.mStep + TextTable.cz(-716809279) + offset.ToString(TextTable.cz(-716809246)) + TextTable.cz(-716809220));
                 this.WriteDebugLog(dataString);
               }
-              else if (index == num2)
+              else if (index == chunks)
               {
-                this.readerObj.bx(TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + (num1 - int32).ToString(TextTable.cz(-716809227)), ref Resp, ref Message);
+                this.readerObj.Transmit(TextTable.cz(-716809279) + offset.ToString(TextTable.cz(-716809246)) + (dataLength - offset).ToString(TextTable.cz(-716809227)), ref Resp, ref Message);
                 if (Message != TextTable.cz(-716809440))
                   throw new Exception(Message);
-                string data;
-                dataString = dataString + (data = this.readerObj.bx(Resp));
-                this.WriteDebugLog(this.mStep + TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + (num1 - int32).ToString(TextTable.cz(-716809227)));
+                string data = this.readerObj.ToHex(Resp);
+                dataString += data;
+                this.WriteDebugLog(this.mStep + TextTable.cz(-716809279) + offset.ToString(TextTable.cz(-716809246)) + (dataLength - offset).ToString(TextTable.cz(-716809227)));
                 this.WriteDebugLog(data);
               }
               else
               {
-                this.readerObj.bx(TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + TextTable.cz(-716809220), ref Resp, ref Message);
+                this.readerObj.Transmit(TextTable.cz(-716809279) + offset.ToString(TextTable.cz(-716809246)) + TextTable.cz(-716809220), ref Resp, ref Message);
                 if (Message != TextTable.cz(-716809440))
                   throw new Exception(Message);
-                string data;
-                dataString = dataString + (data = this.readerObj.bx(Resp));
-                int32 += 250;
-                this.WriteDebugLog(this.mStep + TextTable.cz(-716809279) + int32.ToString(TextTable.cz(-716809246)) + TextTable.cz(-716809220));
+                string data = this.readerObj.ToHex(Resp);
+                dataString += data;
+                offset += 250;
+                this.WriteDebugLog(this.mStep + TextTable.cz(-716809279) + offset.ToString(TextTable.cz(-716809246)) + TextTable.cz(-716809220));
                 this.WriteDebugLog(data);
               }
             }
@@ -549,9 +548,9 @@ namespace Misazo.SmartCard.MyBioID
           template.SetData(fingers[position - 1], format);
         try
         {
-          int num = (int) Math.Round(this.fpMatcher.Match(liveTemplate, template), 0);
-          this.WriteDebugLog(iPos.ToString() + TextTable.cz(-716809336) + num.ToString());
-          if (num >= threshold)
+          int score = (int) Math.Round(this.fpMatcher.Match(liveTemplate, template), 0);
+          this.WriteDebugLog(iPos.ToString() + TextTable.cz(-716809336) + score.ToString());
+          if (score >= threshold)
             return true;
         }
         catch
@@ -598,11 +597,11 @@ namespace Misazo.SmartCard.MyBioID
       {
         this.mError = string.Empty;
         if (this.readerObj != null)
-          this.readerObj.it();
+          this.readerObj.Release();
         this.readerObj = new CardReader();
-        this.readerObj.bx(sReaderName, bAutoDetect);
+        this.readerObj.SelectReader(sReaderName, bAutoDetect);
         if (bAutoDetect)
-          this.readerObj.bx(new CardReader.StatusCallback(this.Cambodia_eID_CardEvent));
+          this.readerObj.SetStatusCallback(new CardReader.StatusCallback(this.Cambodia_eID_CardEvent));
         return true;
       }
       catch

@@ -86,7 +86,7 @@ namespace Misazo.SmartCard.MyBioID
     }
 
     /// <summary>The names of the readers; throws when the PC/SC service can't be reached.</summary>
-    internal string[] bz()
+    internal string[] ListReaders()
     {
       if (context == IntPtr.Zero)
         context = Establish();
@@ -104,7 +104,7 @@ namespace Misazo.SmartCard.MyBioID
     }
 
     /// <summary>Connects to the card in the reader: 1 on success, 0 otherwise.</summary>
-    internal int iv(string reader)
+    internal int Connect(string reader)
     {
       try
       {
@@ -121,9 +121,9 @@ namespace Misazo.SmartCard.MyBioID
     }
 
     /// <summary>Sends the hex command; gives the response data and the status word SW1SW2 as hex.</summary>
-    internal void bx(string apduHex, ref byte[] response, ref string status)
+    internal void Transmit(string apduHex, ref byte[] response, ref string status)
     {
-      byte[] command = bx(apduHex);
+      byte[] command = FromHex(apduHex);
       SCARD_IO_REQUEST pci = new SCARD_IO_REQUEST();
       pci.dwProtocol = protocol;
       pci.cbPciLength = (IntPtr)Marshal.SizeOf(typeof(SCARD_IO_REQUEST));
@@ -135,11 +135,11 @@ namespace Misazo.SmartCard.MyBioID
         throw new Exception("The card gave no status word.");
       response = new byte[received - 2];
       Array.Copy(buffer, response, received - 2);
-      status = bx(new byte[] { buffer[received - 2], buffer[received - 1] });
+      status = ToHex(new byte[] { buffer[received - 2], buffer[received - 1] });
     }
 
     /// <summary>Disconnects the card, ends the watch and releases the context.</summary>
-    internal void it()
+    internal void Release()
     {
       watching = false;
       if (watcher != null && watcher != Thread.CurrentThread)
@@ -154,13 +154,13 @@ namespace Misazo.SmartCard.MyBioID
     }
 
     /// <summary>Bytes to upper-case hex.</summary>
-    internal string bx(byte[] data)
+    internal string ToHex(byte[] data)
     {
       return BitConverter.ToString(data).Replace("-", string.Empty);
     }
 
     /// <summary>Hex to bytes; anything that is not hex throws.</summary>
-    internal byte[] bx(string hex)
+    internal byte[] FromHex(string hex)
     {
       if (hex == null || hex.Length % 2 != 0)
         throw new FormatException("Not a hex string: " + hex);
@@ -175,13 +175,13 @@ namespace Misazo.SmartCard.MyBioID
     }
 
     /// <summary>Hex to text (UTF-8).</summary>
-    internal string iu(string hex)
+    internal string HexToText(string hex)
     {
-      return Encoding.UTF8.GetString(bx(hex));
+      return Encoding.UTF8.GetString(FromHex(hex));
     }
 
     /// <summary>Chooses the reader; with auto-detect a background watch reports card insertion and removal.</summary>
-    internal void bx(string readerName, bool autoDetect)
+    internal void SelectReader(string readerName, bool autoDetect)
     {
       if (!autoDetect || watcher != null)
         return;
@@ -193,7 +193,7 @@ namespace Misazo.SmartCard.MyBioID
     }
 
     /// <summary>The callback the watch reports to.</summary>
-    internal void bx(StatusCallback callback)
+    internal void SetStatusCallback(StatusCallback callback)
     {
       statusCallback = callback;
     }

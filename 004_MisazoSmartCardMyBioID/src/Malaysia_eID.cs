@@ -85,7 +85,7 @@ namespace Misazo.SmartCard.MyBioID
                     }
                     if (this.reader != null)
                     {
-                        this.reader.it();
+                        this.reader.Release();
                         this.reader = null;
                     }
                     // Logged after the parts are released; any failure here is swallowed so
@@ -107,7 +107,7 @@ namespace Misazo.SmartCard.MyBioID
                 this.photoData = null;
                 if (this.reader != null)
                 {
-                    this.reader.it();
+                    this.reader.Release();
                     this.reader = null;
                 }
             }
@@ -127,7 +127,7 @@ namespace Misazo.SmartCard.MyBioID
                 readerList = string.Empty;
                 // The first reader found becomes the default for Connect; an empty list leaves the
                 // previous name unchanged.
-                string[] foundReaders = listingReader.bz();
+                string[] foundReaders = listingReader.ListReaders();
                 if (foundReaders.Length != 0)
                 {
                     foreach (string name in foundReaders)
@@ -138,13 +138,13 @@ namespace Misazo.SmartCard.MyBioID
                 }
                 // The reader object used for listing is closed right away, so Connect must open
                 // its own.
-                listingReader.it();
+                listingReader.Release();
                 this.WriteLog(this.currentOperation + readerList);
                 readers = foundReaders;
             }
             catch (Exception exception)
             {
-                listingReader.it();
+                listingReader.Release();
                 this.WriteLog(this.currentOperation + exception.Message);
                 // A failure returns null, not an empty array; callers must check for both.
                 readers = null;
@@ -163,7 +163,7 @@ namespace Misazo.SmartCard.MyBioID
             {
                 // The reader call reports success as 1; any other value aborts before the
                 // application is selected.
-                if (this.reader.iv(this.readerName) != 1)
+                if (this.reader.Connect(this.readerName) != 1)
                 {
                     throw new Exception(TextTable.cz(-716809372));
                 }
@@ -193,10 +193,10 @@ namespace Misazo.SmartCard.MyBioID
                 string status = string.Empty;
                 // Two commands must succeed in order: the first status must match before the
                 // second is sent, and only the second's expected status counts as selected.
-                this.reader.bx(TextTable.cz(-716811789), ref response, ref status);
+                this.reader.Transmit(TextTable.cz(-716811789), ref response, ref status);
                 if (status == TextTable.cz(-716811874))
                 {
-                    this.reader.bx(TextTable.cz(-716811869), ref response, ref status);
+                    this.reader.Transmit(TextTable.cz(-716811869), ref response, ref status);
                     if (status == TextTable.cz(-716809440))
                     {
                         return TextTable.cz(-716809367);
@@ -237,11 +237,11 @@ namespace Misazo.SmartCard.MyBioID
                     response = null;
                     status = string.Empty;
                     step = TextTable.cz(-716811952);
-                    this.reader.bx(TextTable.cz(-716812219), ref response, ref status);
+                    this.reader.Transmit(TextTable.cz(-716812219), ref response, ref status);
                     if (status == TextTable.cz(-716812194))
                     {
                         step = TextTable.cz(-716812189);
-                        this.reader.bx(TextTable.cz(-716812181), ref response, ref status);
+                        this.reader.Transmit(TextTable.cz(-716812181), ref response, ref status);
                         // Sized for 16 reads of at most 250 bytes (16 × 250 = 4000); a longer
                         // reply overruns the array and the catch below returns null instead of the
                         // photo. The cache is set only once every chunk has been read.
@@ -255,7 +255,7 @@ namespace Misazo.SmartCard.MyBioID
                             for (int i = 1; i <= 0x10; i++)
                             {
                                 step = TextTable.cz(-716812251) + i.ToString();
-                                this.reader.bx(TextTable.cz(-716812242), ref response, ref status);
+                                this.reader.Transmit(TextTable.cz(-716812242), ref response, ref status);
                                 for (int j = 0; j < response.Length; j++)
                                 {
                                     photo[offset] = response[j];
@@ -314,11 +314,11 @@ namespace Misazo.SmartCard.MyBioID
                     response = null;
                     status = string.Empty;
                     step = TextTable.cz(-716812189);
-                    this.reader.bx(TextTable.cz(-716812095), ref response, ref status);
+                    this.reader.Transmit(TextTable.cz(-716812095), ref response, ref status);
                     if (status == TextTable.cz(-716812194))
                     {
                         step = TextTable.cz(-716812259);
-                        this.reader.bx(TextTable.cz(-716812070), ref response, ref status);
+                        this.reader.Transmit(TextTable.cz(-716812070), ref response, ref status);
                         // Holds both stored templates back to back: 0x4ac = 1196 bytes, two halves
                         // of 0x256 = 598 each. Five reads must not return more than that in total,
                         // or the copy loop throws and nothing is cached.
@@ -335,12 +335,12 @@ namespace Misazo.SmartCard.MyBioID
                                 if (nextLength == TextTable.cz(-716812155))
                                 {
                                     step = TextTable.cz(-716812148);
-                                    this.reader.bx(TextTable.cz(-716812242), ref response, ref status);
+                                    this.reader.Transmit(TextTable.cz(-716812242), ref response, ref status);
                                 }
                                 else
                                 {
                                     step = TextTable.cz(-716812231);
-                                    this.reader.bx(TextTable.cz(-716812140), ref response, ref status);
+                                    this.reader.Transmit(TextTable.cz(-716812140), ref response, ref status);
                                 }
                                 // Taken from the status of the read just sent, so each round's
                                 // command depends on the previous reply.
@@ -441,18 +441,18 @@ namespace Misazo.SmartCard.MyBioID
                 step = TextTable.cz(-716811952);
                 // The file placeholder in the select command template is replaced by the file
                 // identifier; the read command below uses the same placeholder for the same file.
-                this.reader.bx(TextTable.cz(-716811435).Replace(TextTable.cz(-716811410), file), ref response, ref status);
+                this.reader.Transmit(TextTable.cz(-716811435).Replace(TextTable.cz(-716811410), file), ref response, ref status);
                 if (status == TextTable.cz(-716812194))
                 {
                     step = TextTable.cz(-716812189);
-                    this.reader.bx(TextTable.cz(-716811407) + command.Replace(TextTable.cz(-716811410), file), ref response, ref status);
+                    this.reader.Transmit(TextTable.cz(-716811407) + command.Replace(TextTable.cz(-716811410), file), ref response, ref status);
                     if (status.Substring(0, 2) == TextTable.cz(-716812278))
                     {
                         step = TextTable.cz(-716812259);
                         // The reply length taken from the status is spliced into the fetch
                         // command, so the fetch asks for exactly what the card announced.
                         length = status.Substring(2, 2);
-                        this.reader.bx(TextTable.cz(-716811520).Replace(TextTable.cz(-716811410), length), ref response, ref status);
+                        this.reader.Transmit(TextTable.cz(-716811520).Replace(TextTable.cz(-716811410), length), ref response, ref status);
                         if (status.Substring(0, 4) == TextTable.cz(-716809440))
                         {
                             switch (format)
