@@ -110,7 +110,7 @@ namespace Misazo.Afis.FingerCode3
         {
             get
             {
-                return (double)GetPropertyDouble("Quality");
+                return GetPropertyDouble("Quality");
             }
         }
         /// <summary>

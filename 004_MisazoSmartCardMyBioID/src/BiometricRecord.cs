@@ -17,7 +17,7 @@ namespace Misazo.SmartCard.Biometrics.Passport
     public BiometricRecord(string hex)
     {
       tlv = new DataSet();
-      DataTable table = tlv.Tables.Add(DataGroup.GIVEN_NAME_COLUMN);
+      DataTable table = tlv.Tables.Add(DataGroup.TLV_TABLE);
       table.Columns.Add(DataGroup.TAG_COLUMN, typeof(string));
       table.Columns.Add(DataGroup.VALUE_COLUMN, typeof(string));
       Parse(hex.ToUpperInvariant(), table);
@@ -29,7 +29,7 @@ namespace Misazo.SmartCard.Biometrics.Passport
     }
 
     /// <summary>Releases the parsed data.</summary>
-    public void iz()
+    public void Release()
     {
       if (tlv != null)
         tlv.Dispose();

@@ -3,7 +3,7 @@ namespace Misazo.SmartCard.MyBioID
   public class DataGroup
   {
     /// <summary>Name of the table of parsed elements, and of its tag and value columns.</summary>
-    public const string GIVEN_NAME_COLUMN = "TLV";
+    public const string TLV_TABLE = "TLV";
     public const string TAG_COLUMN = "Tag";
     public const string VALUE_COLUMN = "Value";
     public string dg1_MRZ;

@@ -554,7 +554,7 @@ namespace Misazo.SmartCard.MyBioID
         {
             // The parsed rows are read in order. Values depend on the rows that came before them,
             // because tag and fingerCount are set from earlier rows.
-            BiometricRecord le = new BiometricRecord(hexValue_in);
+            BiometricRecord record = new BiometricRecord(hexValue_in);
             System.Text.UTF8Encoding utEnc = new System.Text.UTF8Encoding();
             DataGroup dgOut = new DataGroup();
             string tag = string.Empty;
@@ -563,7 +563,7 @@ namespace Misazo.SmartCard.MyBioID
             int fingerCount = -1;
 
             //< Run throu DataTable
-            foreach (System.Data.DataRow rw in le.Tlv.Tables[DataGroup.GIVEN_NAME_COLUMN].Rows)
+            foreach (System.Data.DataRow rw in record.Tlv.Tables[DataGroup.TLV_TABLE].Rows)
             {
                 //< Compare TAG with a started value
                 if ((rw[DataGroup.TAG_COLUMN].ToString().Equals("61")) ||
@@ -774,7 +774,7 @@ namespace Misazo.SmartCard.MyBioID
                     }
                 }
             }
-            le.iz();
+            record.Release();
             return dgOut;
         }
         #endregion

@@ -74,10 +74,10 @@ namespace SampleMyKad
                 // set fake detection
                 if (m_bFakeDetection)
                 {
-                    m_oZF1.Property[PropertyType.FG_FAKE_DETECT] = (short)1;
+                    m_oZF1.Property[PropertyType.FG_FAKE_DETECT] = 1;
                 }
 
-                m_oZF1.Property[PropertyType.FG_LEDS] = (short)1;
+                m_oZF1.Property[PropertyType.FG_LEDS] = 1;
                 m_oZF1.Start();
                 // ==================== End of capturing section
             }
@@ -90,7 +90,7 @@ namespace SampleMyKad
         public void StartCapture()
         {
             m_oZF1.Freeze(false);
-            m_oZF1.Property[PropertyType.FG_LEDS] = (short)1;
+            m_oZF1.Property[PropertyType.FG_LEDS] = 1;
         }
 
         public void StopCapture()
