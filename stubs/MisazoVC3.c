@@ -2,7 +2,8 @@
  * Stand-in for the ZF1 fingerprint scanner and its capture driver (MisazoVC3.dll), which
  * VC3LibHandler loads with LoadLibrary and resolves by name. Own code, written from its callers.
  *
- * LoadFG serves FG_ZF1 only. StartCapture starts a capture thread: OnStart first, then, while
+ * LoadFG serves FG_ZF1 only. StartCapture raises OnStart before it returns (so a handler that
+ * freezes the scanner does so before the caller goes on), then starts a capture thread: while
  * not frozen, about ten frames a second read from the BMP file that the environment variable
  * MISAZO_ZF1_IMAGE names (no finger on the scanner when it is unset or unreadable), each handed
  * to OnImage as an 8-bit gray BITMAPINFO and, when a finger newly lies on the scanner, to
@@ -213,8 +214,6 @@ static void *captureThread(void *arg)
 {
     Dev *d = arg;
     int h = (int)(d - devs) + 1;
-    if (d->onStart) d->onStart(h, d->channel, d->client);
-    if (d->onEvent) d->onEvent(h, d->channel, FG_ZF1, 1, d->eventClient);
     while (!d->stop) {
         if (!d->frozen) {
             int w, hh, live, finger;
@@ -363,6 +362,8 @@ uint StartCapture(int h, uint ch, int mode, CBImage onImage, CBDetect onDetect, 
     d->stop = 0;
     d->fingerShown = 0;
     d->running = 1;
+    if (d->onStart) d->onStart(h, ch, client);
+    if (d->onEvent) d->onEvent(h, ch, FG_ZF1, 1, d->eventClient);
     if (pthread_create(&d->thread, NULL, captureThread, d) != 0) {
         d->running = 0;
         return VC_ERR_NOT_SUPPORTED;
